@@ -864,10 +864,10 @@ namespace ZalnoNo
                 // add the variables for this method
                 audioHashCodeInput.fileSize = currentElement.size;
                 audioHashCodeInput.fileHashCode = currentElement.checksum;
-                audioHashCodeInput.itemPlatform = (int)commonValues.uploadPlatformCode.soloWpf;
+                audioHashCodeInput.itemPlatform = commonCodes.platformIdWindows;
 
                 // set the return value
-                webResponse returnItem = await webService.webServiceRequestAsync("fendetiaUserAudioHashcode", audioHashCodeInput);
+                HttpResponseMessage returnItem = await webService.webServiceRequestAsync("fendetiaUserAudioHashcode", audioHashCodeInput);
                 userStructureAudioHashcodeOutput? returnObject = await returnItem.Content.ReadFromJsonAsync<userStructureAudioHashcodeOutput>();
 
                 // parse the returned data object
@@ -876,7 +876,7 @@ namespace ZalnoNo
                     // If the server reports the hash as already uploaded, the item is finished
                     // without any storage step. A plain OK result moves the item on to storage
                     // authorisation.
-                    if (returnObject.status.statusCode == (int)commonValues.statusCodes.hashMismatchFileAlreadyUploaded)
+                    if (returnObject.status.statusCode == commonCodes.codeRecordExists)
                     {
                         // the file is already in the database - update the status and we are done
                         currentElement.currentStatus = ProcessingState.processingAlreadyUploaded;
@@ -884,7 +884,7 @@ namespace ZalnoNo
                         // update the dictionary with the changes
                         dictMediaItems[checksum] = currentElement;
                     }
-                    else if (returnObject.status.statusCode == (int)commonValues.statusCodes.statusOk)
+                    else if (returnObject.status.statusCode == commonCodes.codeSucceed)
                     {
                         // this is a new file - we have a good status only, so we are okay to go ahead
                         currentElement.currentStatus = ProcessingState.backblazeGetAuthorisation;
@@ -912,16 +912,16 @@ namespace ZalnoNo
                 // add the variables for this method
                 videoHashCodeInput.fileSize = currentElement.size;
                 videoHashCodeInput.fileHashCode = currentElement.checksum;
-                videoHashCodeInput.itemPlatform = (int)commonValues.uploadPlatformCode.soloWpf;
+                videoHashCodeInput.itemPlatform = commonCodes.platformIdWindows;
 
                 // set the return value
-                webResponse returnItem = await webService.webServiceRequestAsync("fendetiaUserVideoHashcode", videoHashCodeInput);
+                HttpResponseMessage returnItem = await webService.webServiceRequestAsync("fendetiaUserVideoHashcode", videoHashCodeInput);
                 userStructureVideoHashcodeOutput? returnObject = await returnItem.Content.ReadFromJsonAsync<userStructureVideoHashcodeOutput>();
 
                 // parse the returned data object
                 if (returnObject != null)
                 {
-                    if (returnObject.status.statusCode == (int)commonValues.statusCodes.hashMismatchFileAlreadyUploaded)
+                    if (returnObject.status.statusCode == commonCodes.codeRecordExists)
                     {
                         // the file is already in the database - update the status and we are done
                         currentElement.currentStatus = ProcessingState.processingAlreadyUploaded;
@@ -929,7 +929,7 @@ namespace ZalnoNo
                         // update the dictionary with the changes
                         dictMediaItems[checksum] = currentElement;
                     }
-                    else if (returnObject.status.statusCode == (int)commonValues.statusCodes.statusOk)
+                    else if (returnObject.status.statusCode == commonCodes.codeSucceed)
                     {
                         // this is a new file - we have a good status only, so we are okay to go ahead
                         currentElement.currentStatus = ProcessingState.backblazeGetAuthorisation;
@@ -958,16 +958,16 @@ namespace ZalnoNo
                 // add the variables for this method
                 choreographyHashCodeInput.fileSize = currentElement.size;
                 choreographyHashCodeInput.fileHashCode = currentElement.checksum;
-                choreographyHashCodeInput.itemPlatform = (int)commonValues.uploadPlatformCode.soloWpf;
+                choreographyHashCodeInput.itemPlatform = commonCodes.platformIdWindows;
 
                 // set the return value
-                webResponse returnItem = await webService.webServiceRequestAsync("fendetiaUserChoreographyHashcode", choreographyHashCodeInput);
+                HttpResponseMessage returnItem = await webService.webServiceRequestAsync("fendetiaUserChoreographyHashcode", choreographyHashCodeInput);
                 userStructureChoreographyHashcodeOutput? returnObject = await returnItem.Content.ReadFromJsonAsync<userStructureChoreographyHashcodeOutput>();
 
                 // parse the returned data object
                 if (returnObject != null)
                 {
-                    if (returnObject.status.statusCode == (int)commonValues.statusCodes.hashMismatchFileAlreadyUploaded)
+                    if (returnObject.status.statusCode == commonCodes.codeRecordExists)
                     {
                         // the file is already in the database - update the status and we are done
                         currentElement.currentStatus = ProcessingState.processingAlreadyUploaded;
@@ -975,7 +975,7 @@ namespace ZalnoNo
                         // update the dictionary with the changes
                         dictMediaItems[checksum] = currentElement;
                     }
-                    else if (returnObject.status.statusCode == (int)commonValues.statusCodes.statusOk)
+                    else if (returnObject.status.statusCode == commonCodes.codeSucceed)
                     {
                         // this is a new file - we have a good status only, so we are okay to go ahead
                         currentElement.currentStatus = ProcessingState.backblazeGetAuthorisation;
@@ -1363,7 +1363,7 @@ namespace ZalnoNo
                 fileContentAudioCreate.fileGuidName = currentElement.backblazeFileName;
                 fileContentAudioCreate.fileHashCode = currentElement.checksum;
                 fileContentAudioCreate.fileSize = currentElement.size;
-                fileContentAudioCreate.uploadPlatform = (int)commonValues.uploadPlatformCode.soloWpf;
+                fileContentAudioCreate.uploadPlatform = commonCodes.platformIdWindows;
 
                 // metadata section v03                
                 fileContentAudioCreate.metadataTitle = currentElement.itemMetadataTitle;
@@ -1373,7 +1373,7 @@ namespace ZalnoNo
                 fileContentAudioCreate.metadataFile = currentElement.fileLocation;
 
                 // set the return value
-                webResponse returnItem = await webService.webServiceRequestAsync("fendetiaUserAudioCreate", fileContentAudioCreate);
+                HttpResponseMessage returnItem = await webService.webServiceRequestAsync("fendetiaUserAudioCreate", fileContentAudioCreate);
                 userStructureAudioCreateOutput? returnObject = await returnItem.Content.ReadFromJsonAsync<userStructureAudioCreateOutput>();
 
                 // parse the returned data object
@@ -1428,7 +1428,7 @@ namespace ZalnoNo
                 fileContentchoreographyCreate.fileGuidName = currentElement.backblazeFileName;
                 fileContentchoreographyCreate.fileHashCode = currentElement.checksum;
                 fileContentchoreographyCreate.fileSize = currentElement.size;
-                fileContentchoreographyCreate.uploadPlatform = (int)commonValues.uploadPlatformCode.soloWpf;
+                fileContentchoreographyCreate.uploadPlatform = commonCodes.platformIdWindows;
 
                 // metadata section v03                
                 fileContentchoreographyCreate.metadataTitle = currentElement.itemMetadataTitle;
@@ -1436,7 +1436,7 @@ namespace ZalnoNo
                 fileContentchoreographyCreate.metadataFile = currentElement.fileLocation;
 
                 // set the return value
-                webResponse returnItem = await webService.webServiceRequestAsync("fendetiaUserChoreographyCreate", fileContentchoreographyCreate);
+                HttpResponseMessage returnItem = await webService.webServiceRequestAsync("fendetiaUserChoreographyCreate", fileContentchoreographyCreate);
                 userStructureChoreographyCreateOutput? returnObject = await returnItem.Content.ReadFromJsonAsync<userStructureChoreographyCreateOutput>();
 
                 // parse the returned data object
