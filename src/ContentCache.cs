@@ -336,7 +336,7 @@ namespace ZalnoNo
 
 
         // URL for the method to authorise the backblaze account
-        private const string serverBackblazeAuthenticateUrl = "https://api.backblazeb2.com/b2api/v3/b2_authorize_account";
+        private readonly string serverBackblazeAuthenticateUrl = (Environment.GetEnvironmentVariable("ZALNONO_STORAGE_URL") ?? "https://api.backblazeb2.com") + "/b2api/v3/b2_authorize_account";
 
         // backblaze account and associated ids
         private const string backblazeAccountID = "YOUR_BACKBLAZE_ACCOUNT_ID";

@@ -28,7 +28,7 @@ namespace ZalnoNo
 
         public async Task<HttpResponseMessage> webServiceRequestAsync(string controllerName, object jsonData)
         {
-            String fullUrl = "https://uploader-api.example/api/" + controllerName;
+            String fullUrl = (Environment.GetEnvironmentVariable("ZALNONO_SERVER_URL") ?? "https://uploader-api.example") + "/api/" + controllerName;
 
             var response = await client.PostAsJsonAsync(new Uri(fullUrl), jsonData);
             // Any non-2xx status raises HttpRequestException, so callers only ever receive
