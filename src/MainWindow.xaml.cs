@@ -137,6 +137,7 @@ namespace ZalnoNo
                     textLicenceHeader.Visibility = System.Windows.Visibility.Hidden;
                     textLicenceDetails.Visibility = System.Windows.Visibility.Hidden;
                     cbAcceptLicence.Visibility = System.Windows.Visibility.Hidden;
+                    buttonCreateAccount.Visibility = System.Windows.Visibility.Hidden;
 
                 }
                 else
@@ -175,6 +176,7 @@ namespace ZalnoNo
                     textLicenceHeader.Visibility = System.Windows.Visibility.Visible;
                     textLicenceDetails.Visibility = System.Windows.Visibility.Visible;
                     cbAcceptLicence.Visibility = System.Windows.Visibility.Visible;
+                    buttonCreateAccount.Visibility = System.Windows.Visibility.Visible;
 
 
                 }
