@@ -443,11 +443,18 @@ namespace ZalnoNo
                         if (workingMediaItem != null)
                         {
                             setCurrentlyProcessingLock(workingMediaItem.checksum);
-                            // An exception here, for example TagLib failing on a corrupt file or
-                            // PdfPig failing to open a PDF, is not caught. It propagates out of
-                            // refreshData and leaves isCurrentlyProcessing set to true, which
-                            // blocks this stage on every later refresh.
-                            processLocalGetFileDetails(workingMediaItem.checksum);
+                            // A file that TagLib or PdfPig can't read ends in the error state, so
+                            // the rest of the queue moves on.
+                            try
+                            {
+                                processLocalGetFileDetails(workingMediaItem.checksum);
+                            }
+                            catch (Exception ex)
+                            {
+                                workingMediaItem.errorMessage = "Unable to read the details of the file: " + ex.Message;
+                                workingMediaItem.currentStatus = ProcessingState.processingCompletedError;
+                                workingMediaItem.isCurrentlyProcessing = false;
+                            }
                         }
                     }
 
@@ -1485,20 +1492,19 @@ namespace ZalnoNo
 
                 // determine what type of file this is
                 int mediaType = 0;
-                // The extension test is case sensitive, so ".MP3" or ".PDF" is not recognised and
-                // the file is silently skipped. An unknown extension returns before any hashing is
-                // done.
-                if (mediaTypeFileExtensionsMusic.Contains(fileExtension))
+                // The extension is compared in lower case, so ".MP3" or ".PDF" is recognised too. An
+                // unknown extension returns before any hashing is done.
+                if (mediaTypeFileExtensionsMusic.Contains(fileExtension.ToLowerInvariant()))
                 {
                     // this is an audio file
                     mediaType = mediaTypeAudio;
                 }
-                else if (mediaTypeFileExtensionsVideo.Contains(fileExtension))
+                else if (mediaTypeFileExtensionsVideo.Contains(fileExtension.ToLowerInvariant()))
                 {
                     // this is a video file
                     mediaType = mediaTypeVideo;
                 }
-                else if (mediaTypeFileExtensionsChoreography.Contains(fileExtension))
+                else if (mediaTypeFileExtensionsChoreography.Contains(fileExtension.ToLowerInvariant()))
                 {
                     // this is a choreography file
                     mediaType = mediaTypeChoreography;

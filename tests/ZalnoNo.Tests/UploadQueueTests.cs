@@ -157,6 +157,26 @@ public class UploadQueueTests : IAsyncLifetime
     }
 
     [Fact]
+    public async Task AFileThatCannotBeReadEndsInErrorAndTheRestUpload()
+    {
+        await startServerAndSignIn();
+        string broken = Path.Combine(folder, "broken.mp3");
+        File.WriteAllBytes(broken, new byte[300]);
+        // an upper-case extension is music all the same
+        string music = makeMp3("TRACK01.MP3", "Warm Up");
+        ContentCache cache = new ContentCache();
+        cache.addNewItemToMediaItemsList(broken);
+        cache.addNewItemToMediaItemsList(music);
+
+        await runQueue(cache);
+
+        Assert.Equal(("There is an error", "Visible"), (cache.listCurrentItems[0].currentStatus, cache.listCurrentItems[0].errorMessageVisibility));
+        Assert.StartsWith("Unable to read", cache.listCurrentItems[0].errorMessage);
+        Assert.Equal("Successfully added", cache.listCurrentItems[1].currentStatus);
+        Assert.Equal(File.ReadAllBytes(music), Assert.Single(store.files).Value);
+    }
+
+    [Fact]
     public async Task AnUnknownAccessTokenFailsTheHashCheckUntilSignedInAgain()
     {
         await startServerAndSignIn();
