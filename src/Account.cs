@@ -25,7 +25,7 @@ namespace ZalnoNo
             CredentialUtil.UserPass cred = CredentialUtil.GetCredential("calrolia");
 
             // Check if the username looks like an actual email address
-            Regex emailIsValid = new Regex(@"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,3})+)$");
+            Regex emailIsValid = new Regex(@"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,})+)$");
 
             // Check that the username is valid and the password is long enough
             bool needToLogin = true;
@@ -64,9 +64,17 @@ namespace ZalnoNo
                 loginRequest.securityEmail = email;
                 loginRequest.securityPassword = password;
 
-                // The response is read as JSON whatever its HTTP status; if it deserialises to
-                // null, none of the login flags are changed.
-                var resultLogin = await (await webService.webServiceRequestAsync("fendetiaAccountLogin", loginRequest)).Content.ReadFromJsonAsync<accountLoginOutput>();
+                // A failed request, an error status or a body that is not JSON leaves the result
+                // null, like a body that deserialises to null, and none of the login flags are
+                // changed.
+                accountLoginOutput? resultLogin = null;
+                try
+                {
+                    resultLogin = await (await webService.webServiceRequestAsync("fendetiaAccountLogin", loginRequest)).Content.ReadFromJsonAsync<accountLoginOutput>();
+                }
+                catch (Exception)
+                {
+                }
 
                 if (resultLogin != null)
                 {

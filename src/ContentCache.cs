@@ -486,8 +486,18 @@ namespace ZalnoNo
                             // run through Task.Run. Either way, refreshData does not reach the
                             // later stages or rebuild the lists until the awaited step completes.
                             // Because of this, an item can move forward by several stages in a
-                            // single refresh.
-                            await processServerVerifyChecksum(workingMediaItem.checksum);
+                            // single refresh. A request that fails ends the item in the error
+                            // state, so the stage is free for the next item.
+                            try
+                            {
+                                await processServerVerifyChecksum(workingMediaItem.checksum);
+                            }
+                            catch (Exception ex)
+                            {
+                                workingMediaItem.errorMessage = "Unable to access the server due to a severe problem: " + ex.Message;
+                                workingMediaItem.currentStatus = ProcessingState.processingCompletedError;
+                                workingMediaItem.isCurrentlyProcessing = false;
+                            }
                         }
                     }
 
@@ -632,7 +642,16 @@ namespace ZalnoNo
                         if (workingMediaItem != null)
                         {
                             setCurrentlyProcessingLock(workingMediaItem.checksum);
-                            await processServerWriteFileOwnership(workingMediaItem.checksum);
+                            try
+                            {
+                                await processServerWriteFileOwnership(workingMediaItem.checksum);
+                            }
+                            catch (Exception ex)
+                            {
+                                workingMediaItem.errorMessage = "Unable to access the server due to a severe problem: " + ex.Message;
+                                workingMediaItem.currentStatus = ProcessingState.processingCompletedError;
+                                workingMediaItem.isCurrentlyProcessing = false;
+                            }
                         }
                     }
 
@@ -752,7 +771,7 @@ namespace ZalnoNo
                 return;
             }
 
-            // stop if the file doesn't exist
+            // a file that no longer exists ends in the error state
             if (File.Exists(currentElement.fileLocation))
             {
 
@@ -834,6 +853,11 @@ namespace ZalnoNo
                     currentElement.isCurrentlyProcessing = false;
                 }                
             
+            }
+            else
+            {
+                currentElement.errorMessage = "The file could not be found";
+                currentElement.currentStatus = ProcessingState.processingCompletedError;
             }
 
             // we are done, set isCurrentlyProcessing to indicate this item is complete and ready for another process to process it
@@ -1287,7 +1311,7 @@ namespace ZalnoNo
 
                     // get the result
                     // parse the body of the return to search for the fields we want
-                    WebResponse response = request.GetResponse();
+                    using WebResponse response = request.GetResponse();
                     string body = await new StreamReader(response.GetResponseStream()).ReadToEndAsync();
                     response.Close();
 
@@ -1522,8 +1546,17 @@ namespace ZalnoNo
                 // therefore share one queue entry, and a duplicate add is ignored.
                 string checkSum_FileSize = string.Format("{0:D16}", fileInfo.Length);
 
-                // read the file contents
-                byte[] bytesData = File.ReadAllBytes(fileUrl);
+                // read the file contents; a file that can't be read, such as one another program
+                // holds open, is left out like a missing one
+                byte[] bytesData;
+                try
+                {
+                    bytesData = File.ReadAllBytes(fileUrl);
+                }
+                catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+                {
+                    return;
+                }
 
                 // calcualte the checksum
                 using (SHA256 sha256Hash = SHA256.Create())

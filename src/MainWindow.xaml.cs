@@ -214,9 +214,10 @@ namespace ZalnoNo
                     {
                         foreach (var ext in allowedExtensions)
                         {
-                            // A folder is searched once per pattern, including every subfolder,
-                            // and Contains keeps a file from being added twice across patterns.
-                            foreach (var selectedFile in Directory.EnumerateFiles(file, ext, SearchOption.AllDirectories))
+                            // A folder is searched once per pattern, including every subfolder
+                            // but those it may not read, and Contains keeps a file from being
+                            // added twice across patterns.
+                            foreach (var selectedFile in Directory.EnumerateFiles(file, ext, new EnumerationOptions { RecurseSubdirectories = true, IgnoreInaccessible = true, AttributesToSkip = 0, MatchType = MatchType.Win32 }))
                             {
                                 if (!filteredFiles.Contains(selectedFile))
                                 {

@@ -149,11 +149,11 @@ public class UploadQueueTests : IAsyncLifetime
 
         cache.resetErrorItems();
         Assert.False(cache.filesHadErrors());
-        // moved away, the file's details can't be read, so the item stays where the reset put it
+        // moved away before the retry, the file is no longer found
         File.Move(music, music + ".moved");
         await cache.refreshData();
         ContentCache.mediaItemStatusDisplay reset = Assert.Single(cache.listCurrentItems);
-        Assert.Equal(("Getting the details", "", "Collapsed"), (reset.currentStatus, reset.errorMessage, reset.errorMessageVisibility));
+        Assert.Equal(("There is an error", "The file could not be found"), (reset.currentStatus, reset.errorMessage));
     }
 
     [Fact]
@@ -195,6 +195,24 @@ public class UploadQueueTests : IAsyncLifetime
     }
 
     [Fact]
+    public async Task AMediaServiceFailureFailsTheHashCheckUntilRetried()
+    {
+        await startServerAndSignIn();
+        // an address where the media service answers 404
+        Environment.SetEnvironmentVariable("ZALNONO_SERVER_URL", server.Urls.First() + "/missing");
+        ContentCache cache = new ContentCache();
+        cache.addNewItemToMediaItemsList(makeMp3("warmup.mp3", "Warm Up"));
+
+        await runQueue(cache);
+        Assert.Contains("404", Assert.Single(cache.listCurrentItems).errorMessage);
+
+        Environment.SetEnvironmentVariable("ZALNONO_SERVER_URL", server.Urls.First());
+        cache.resetErrorItems();
+        await runQueue(cache);
+        Assert.Equal("Successfully added", Assert.Single(cache.listCurrentItems).currentStatus);
+    }
+
+    [Fact]
     public async Task OnlyExistingMediaFilesAreQueuedAndTheSameContentOnce()
     {
         await startServerAndSignIn();
@@ -203,10 +221,15 @@ public class UploadQueueTests : IAsyncLifetime
         File.Copy(music, copy);
         string notes = Path.Combine(folder, "notes.txt");
         File.WriteAllText(notes, "not media");
+        string locked = makeMp3("locked.mp3", "Held Open");
         ContentCache cache = new ContentCache();
-        foreach (string file in new[] { Path.Combine(folder, "missing.mp3"), notes, music, copy })
+        // a file another program holds open can't be read, so it is left out
+        using (new FileStream(locked, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
         {
-            cache.addNewItemToMediaItemsList(file);
+            foreach (string file in new[] { Path.Combine(folder, "missing.mp3"), notes, locked, music, copy })
+            {
+                cache.addNewItemToMediaItemsList(file);
+            }
         }
 
         await cache.refreshData();
