@@ -22,7 +22,7 @@ namespace ZalnoNo
         public async Task loginAutomaticallyAsync()
         {
             // This will attempt to automatically log into the account and set most of the profile with details from the server
-            CredentialUtil.UserPass cred = CredentialUtil.GetCredential("calrolia");
+            CredentialUtil.UserPass cred = CredentialUtil.GetCredential(Constants.keychainServiceName);
 
             // Check if the username looks like an actual email address
             Regex emailIsValid = new Regex(@"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,})+)$");

@@ -16,7 +16,8 @@ namespace ZalnoNo
         public const int uploadAccountStatusSubscriptionEnded = 5;
 
         /// <summary>
-        /// This must match the name Account reads the credential from.
+        /// The credential store target that the login window saves to, Account reads from and
+        /// logout removes.
         /// </summary>
         public const string keychainServiceName = "calrolia";
         public const int synIdentifierUserAccount = 51;

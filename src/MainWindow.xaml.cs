@@ -273,7 +273,7 @@ namespace ZalnoNo
                 // Removing the stored credential means automatic login will not sign back in on
                 // the next start; clearing the flag hides the upload controls on the next layout
                 // tick.
-                CredentialUtil.RemoveCredentials("calrolia");
+                CredentialUtil.RemoveCredentials(Constants.keychainServiceName);
                 Globals.isLoggedIn = false;
             }
 
