@@ -87,7 +87,7 @@ namespace ZalnoNo
                         Globals.isCurrentlyLoggingIn = false;
                         Globals.isLoggedIn = true;
                         // The server value is divided by 1.024, so 2048 is stored as 2000.
-                        Globals.totalDataStored = ((float)resultLogin.totalDataStored / 1.024f);
+                        Globals.totalDataStored = resultLogin.totalDataStored / 1.024f;
                         var accountStartDate = DateTime.Parse(resultLogin.whenCreated!);
                         // The creation time is formatted as digits only, so 3 Feb 2021 09:05:07
                         // becomes "20210203090507".

@@ -23,7 +23,7 @@ namespace ZalnoNo
 
             // The login reads its details back from the credential store, so they must be saved
             // under this target before the call below.
-            CredentialUtil.SetCredentials(Constants.keychainServiceName, textAccountEmail.Text, textAccountPassword.Password.ToString(), CredentialManagement.PersistanceType.LocalComputer);
+            CredentialUtil.SetCredentials(Constants.keychainServiceName, textAccountEmail.Text, textAccountPassword.Password, CredentialManagement.PersistanceType.LocalComputer);
 
             await currentAccount.loginAutomaticallyAsync();
 
