@@ -1410,8 +1410,8 @@ namespace ZalnoNo
                 // parse the returned data object
                 if (returnObject != null)
                 {
-                    // Only status code 3 is treated as success.
-                    if (returnObject.status.statusCode == 3)
+                    // Only codeRecordExists is treated as success.
+                    if (returnObject.status.statusCode == commonCodes.codeRecordExists)
                     {
                         // status is good
                         // update the status to move this item to the next process step
@@ -1473,7 +1473,7 @@ namespace ZalnoNo
                 // parse the returned data object
                 if (returnObject != null)
                 {
-                    if (returnObject.status.statusCode == 3)
+                    if (returnObject.status.statusCode == commonCodes.codeRecordExists)
                     {
                         // status is good
                         // update the status to move this item to the next process step
@@ -1515,7 +1515,7 @@ namespace ZalnoNo
                 string fileExtension = Path.GetExtension(fileUrl);
 
                 // determine what type of file this is
-                int mediaType = 0;
+                int mediaType = mediaTypeAudio;
                 // The extension is compared in lower case, so ".MP3" or ".PDF" is recognised too. An
                 // unknown extension returns before any hashing is done.
                 if (mediaTypeFileExtensionsMusic.Contains(fileExtension.ToLowerInvariant()))
