@@ -432,14 +432,11 @@ namespace ZalnoNo
                 // the file tags or the PDF therefore blocks refreshData until it finishes.
                 if (getFileDetails.Count > 0 && getFileDetails != null)
                 {
-                    // create a local variabel so we don't get inconsistant output
-                    List<mediaItemStatus> currentListDereferenced = getFileDetails;
-
                     // if there are some items with 0 processing, start a task to process the first (smallest) element (but not more than one).
-                    if (currentListDereferenced.FindAll(x => x.isCurrentlyProcessing).Count == 0)
+                    if (getFileDetails.FindAll(x => x.isCurrentlyProcessing).Count == 0)
                     {
                         // set the current status to indicate this batch has been requested to start already
-                        mediaItemStatus workingMediaItem = currentListDereferenced.OrderBy(x => x.size).First();
+                        mediaItemStatus workingMediaItem = getFileDetails.OrderBy(x => x.size).First();
                         if (workingMediaItem != null)
                         {
                             setCurrentlyProcessingLock(workingMediaItem.checksum);
@@ -468,17 +465,14 @@ namespace ZalnoNo
                 }
 
                 // ProcessingState.serverVerifyChecksum
-                List<mediaItemStatus> check1ServerVerifyChecksum = sortedList.FindAll(x => x.currentStatus == ProcessingState.serverVerifyChecksum);
-                if (check1ServerVerifyChecksum.Count > 0 && check1ServerVerifyChecksum != null)
+                List<mediaItemStatus> serverVerifyChecksum = sortedList.FindAll(x => x.currentStatus == ProcessingState.serverVerifyChecksum);
+                if (serverVerifyChecksum.Count > 0 && serverVerifyChecksum != null)
                 {
-                    // create a local variabel so we don't get inconsistant output
-                    List<mediaItemStatus> currentListDereferenced = check1ServerVerifyChecksum;
-
                     // if there are some items with 0 processing, start a task to process the first (smallest) element (but not more than one).
-                    if (currentListDereferenced.FindAll(x => x.isCurrentlyProcessing).Count == 0)
+                    if (serverVerifyChecksum.FindAll(x => x.isCurrentlyProcessing).Count == 0)
                     {
                         // set the current status to indicate this batch has been requested to start already
-                        mediaItemStatus workingMediaItem = currentListDereferenced.OrderBy(x => x.size).First();
+                        mediaItemStatus workingMediaItem = serverVerifyChecksum.OrderBy(x => x.size).First();
                         if (workingMediaItem != null)
                         {
                             setCurrentlyProcessingLock(workingMediaItem.checksum);
@@ -504,7 +498,7 @@ namespace ZalnoNo
                     // create the summary display
                     processingSummaryListItem listItem = new processingSummaryListItem();
                     listItem.processingStatus = dictProcessingState[ProcessingState.serverVerifyChecksum];
-                    listItem.fileCountAndSize = check1ServerVerifyChecksum.Count.ToString("N0") + " (" + ByteSizeLib.ByteSize.FromBytes(check1ServerVerifyChecksum.Sum(x => x.size)).ToString() + ")";
+                    listItem.fileCountAndSize = serverVerifyChecksum.Count.ToString("N0") + " (" + ByteSizeLib.ByteSize.FromBytes(serverVerifyChecksum.Sum(x => x.size)).ToString() + ")";
                     listItem.color = dictProcessingColour[ProcessingState.serverVerifyChecksum];
                     listItem.opacity = dictProcessingColourOpacity[ProcessingState.serverVerifyChecksum];
                     listSummaryItems_working.Add(listItem);
@@ -513,17 +507,14 @@ namespace ZalnoNo
 
 
                 // ProcessingState.backblazeGetAuthorisation
-                List<mediaItemStatus> check1BackblazeGetAuthorisation = sortedList.FindAll(x => x.currentStatus == ProcessingState.backblazeGetAuthorisation);
-                if (check1BackblazeGetAuthorisation.Count > 0 && check1BackblazeGetAuthorisation != null)
+                List<mediaItemStatus> backblazeGetAuthorisation = sortedList.FindAll(x => x.currentStatus == ProcessingState.backblazeGetAuthorisation);
+                if (backblazeGetAuthorisation.Count > 0 && backblazeGetAuthorisation != null)
                 {
-                    // create a local variabel so we don't get inconsistant output
-                    List<mediaItemStatus> currentListDereferenced = check1BackblazeGetAuthorisation;
-
                     // if there are some items with 0 processing, start a task to process the first (smallest) element (but not more than one).
-                    if (currentListDereferenced.FindAll(x => x.isCurrentlyProcessing).Count == 0)
+                    if (backblazeGetAuthorisation.FindAll(x => x.isCurrentlyProcessing).Count == 0)
                     {
                         // set the current status to indicate this batch has been requested to start already
-                        mediaItemStatus workingMediaItem = currentListDereferenced.OrderBy(x => x.size).First();
+                        mediaItemStatus workingMediaItem = backblazeGetAuthorisation.OrderBy(x => x.size).First();
                         if (workingMediaItem != null)
                         {
                             setCurrentlyProcessingLock(workingMediaItem.checksum);
@@ -534,24 +525,21 @@ namespace ZalnoNo
                     // create the summary display
                     processingSummaryListItem listItem = new processingSummaryListItem();
                     listItem.processingStatus = dictProcessingState[ProcessingState.backblazeGetAuthorisation];
-                    listItem.fileCountAndSize = check1BackblazeGetAuthorisation.Count.ToString("N0") + " (" + ByteSizeLib.ByteSize.FromBytes(check1BackblazeGetAuthorisation.Sum(x => x.size)).ToString() + ")";
+                    listItem.fileCountAndSize = backblazeGetAuthorisation.Count.ToString("N0") + " (" + ByteSizeLib.ByteSize.FromBytes(backblazeGetAuthorisation.Sum(x => x.size)).ToString() + ")";
                     listItem.color = dictProcessingColour[ProcessingState.backblazeGetAuthorisation];
                     listItem.opacity = dictProcessingColourOpacity[ProcessingState.backblazeGetAuthorisation];
                     listSummaryItems_working.Add(listItem);
                 }
 
                 // ProcessingState.backblazeGetBucketDetails
-                List<mediaItemStatus> check1BackblazeGetBucketDetails = sortedList.FindAll(x => x.currentStatus == ProcessingState.backblazeGetBucketDetails);
-                if (check1BackblazeGetBucketDetails.Count > 0 && check1BackblazeGetBucketDetails != null)
+                List<mediaItemStatus> backblazeGetBucketDetails = sortedList.FindAll(x => x.currentStatus == ProcessingState.backblazeGetBucketDetails);
+                if (backblazeGetBucketDetails.Count > 0 && backblazeGetBucketDetails != null)
                 {
-                    // create a local variabel so we don't get inconsistant output
-                    List<mediaItemStatus> currentListDereferenced = check1BackblazeGetBucketDetails;
-
                     // if there are some items with 0 processing, start a task to process the first (smallest) element (but not more than one).
-                    if (currentListDereferenced.FindAll(x => x.isCurrentlyProcessing).Count == 0)
+                    if (backblazeGetBucketDetails.FindAll(x => x.isCurrentlyProcessing).Count == 0)
                     {
                         // set the current status to indicate this batch has been requested to start already
-                        mediaItemStatus workingMediaItem = currentListDereferenced.OrderBy(x => x.size).First();
+                        mediaItemStatus workingMediaItem = backblazeGetBucketDetails.OrderBy(x => x.size).First();
                         if (workingMediaItem != null)
                         {
                             setCurrentlyProcessingLock(workingMediaItem.checksum);
@@ -562,24 +550,21 @@ namespace ZalnoNo
                     // create the summary display
                     processingSummaryListItem listItem = new processingSummaryListItem();
                     listItem.processingStatus = dictProcessingState[ProcessingState.backblazeGetBucketDetails];
-                    listItem.fileCountAndSize = check1BackblazeGetBucketDetails.Count.ToString("N0") + " (" + ByteSizeLib.ByteSize.FromBytes(check1BackblazeGetBucketDetails.Sum(x => x.size)).ToString() + ")";
+                    listItem.fileCountAndSize = backblazeGetBucketDetails.Count.ToString("N0") + " (" + ByteSizeLib.ByteSize.FromBytes(backblazeGetBucketDetails.Sum(x => x.size)).ToString() + ")";
                     listItem.color = dictProcessingColour[ProcessingState.backblazeGetBucketDetails];
                     listItem.opacity = dictProcessingColourOpacity[ProcessingState.backblazeGetBucketDetails];
                     listSummaryItems_working.Add(listItem);
                 }
 
                 // ProcessingState.backblazeGetUploadUrl
-                List<mediaItemStatus> check1BackblazeGetUploadUrl = sortedList.FindAll(x => x.currentStatus == ProcessingState.backblazeGetUploadUrl);
-                if (check1BackblazeGetUploadUrl.Count > 0 && check1BackblazeGetUploadUrl != null)
+                List<mediaItemStatus> backblazeGetUploadUrl = sortedList.FindAll(x => x.currentStatus == ProcessingState.backblazeGetUploadUrl);
+                if (backblazeGetUploadUrl.Count > 0 && backblazeGetUploadUrl != null)
                 {
-                    // create a local variabel so we don't get inconsistant output
-                    List<mediaItemStatus> currentListDereferenced = check1BackblazeGetUploadUrl;
-
                     // if there are some items with 0 processing, start a task to process the first (smallest) element (but not more than one).
-                    if (currentListDereferenced.FindAll(x => x.isCurrentlyProcessing).Count == 0)
+                    if (backblazeGetUploadUrl.FindAll(x => x.isCurrentlyProcessing).Count == 0)
                     {
                         // set the current status to indicate this batch has been requested to start already
-                        mediaItemStatus workingMediaItem = currentListDereferenced.OrderBy(x => x.size).First();
+                        mediaItemStatus workingMediaItem = backblazeGetUploadUrl.OrderBy(x => x.size).First();
                         if (workingMediaItem != null)
                         {
                             setCurrentlyProcessingLock(workingMediaItem.checksum);
@@ -590,7 +575,7 @@ namespace ZalnoNo
                     // create the summary display
                     processingSummaryListItem listItem = new processingSummaryListItem();
                     listItem.processingStatus = dictProcessingState[ProcessingState.backblazeGetUploadUrl];
-                    listItem.fileCountAndSize = check1BackblazeGetUploadUrl.Count.ToString("N0") + " (" + ByteSizeLib.ByteSize.FromBytes(check1BackblazeGetUploadUrl.Sum(x => x.size)).ToString() + ")";
+                    listItem.fileCountAndSize = backblazeGetUploadUrl.Count.ToString("N0") + " (" + ByteSizeLib.ByteSize.FromBytes(backblazeGetUploadUrl.Sum(x => x.size)).ToString() + ")";
                     listItem.color = dictProcessingColour[ProcessingState.backblazeGetUploadUrl];
                     listItem.opacity = dictProcessingColourOpacity[ProcessingState.backblazeGetUploadUrl];
                     listSummaryItems_working.Add(listItem);
@@ -600,17 +585,14 @@ namespace ZalnoNo
 
 
                 // ProcessingState.backblazeUploadFile
-                List<mediaItemStatus> check1BackblazeUploadFile = sortedList.FindAll(x => x.currentStatus == ProcessingState.backblazeUploadFile);
-                if (check1BackblazeUploadFile.Count > 0 && check1BackblazeUploadFile != null)
+                List<mediaItemStatus> backblazeUploadFile = sortedList.FindAll(x => x.currentStatus == ProcessingState.backblazeUploadFile);
+                if (backblazeUploadFile.Count > 0 && backblazeUploadFile != null)
                 {
-                    // create a local variabel so we don't get inconsistant output
-                    List<mediaItemStatus> currentListDereferenced = check1BackblazeUploadFile;
-
                     // if there are some items with 0 processing, start a task to process the first (smallest) element (but not more than one).
-                    if (currentListDereferenced.FindAll(x => x.isCurrentlyProcessing).Count == 0)
+                    if (backblazeUploadFile.FindAll(x => x.isCurrentlyProcessing).Count == 0)
                     {
                         // set the current status to indicate this batch has been requested to start already
-                        mediaItemStatus workingMediaItem = currentListDereferenced.OrderBy(x => x.size).First();
+                        mediaItemStatus workingMediaItem = backblazeUploadFile.OrderBy(x => x.size).First();
                         if (workingMediaItem != null)
                         {
                             setCurrentlyProcessingLock(workingMediaItem.checksum);
@@ -621,24 +603,21 @@ namespace ZalnoNo
                     // create the summary display
                     processingSummaryListItem listItem = new processingSummaryListItem();
                     listItem.processingStatus = dictProcessingState[ProcessingState.backblazeUploadFile];
-                    listItem.fileCountAndSize = check1BackblazeUploadFile.Count.ToString("N0") + " (" + ByteSizeLib.ByteSize.FromBytes(check1BackblazeUploadFile.Sum(x => x.size)).ToString() + ")";
+                    listItem.fileCountAndSize = backblazeUploadFile.Count.ToString("N0") + " (" + ByteSizeLib.ByteSize.FromBytes(backblazeUploadFile.Sum(x => x.size)).ToString() + ")";
                     listItem.color = dictProcessingColour[ProcessingState.backblazeUploadFile];
                     listItem.opacity = dictProcessingColourOpacity[ProcessingState.backblazeUploadFile];
                     listSummaryItems_working.Add(listItem);
                 }
 
                 // ProcessingState.serverWriteFileOwnership
-                List<mediaItemStatus> check1ServerWriteFileOwnership = sortedList.FindAll(x => x.currentStatus == ProcessingState.serverWriteFileOwnership);
-                if (check1ServerWriteFileOwnership.Count > 0 && check1ServerWriteFileOwnership != null)
+                List<mediaItemStatus> serverWriteFileOwnership = sortedList.FindAll(x => x.currentStatus == ProcessingState.serverWriteFileOwnership);
+                if (serverWriteFileOwnership.Count > 0 && serverWriteFileOwnership != null)
                 {
-                    // create a local variabel so we don't get inconsistant output
-                    List<mediaItemStatus> currentListDereferenced = check1ServerWriteFileOwnership;
-
                     // if there are some items with 0 processing, start a task to process the first (smallest) element (but not more than one).
-                    if (currentListDereferenced.FindAll(x => x.isCurrentlyProcessing).Count == 0)
+                    if (serverWriteFileOwnership.FindAll(x => x.isCurrentlyProcessing).Count == 0)
                     {
                         // set the current status to indicate this batch has been requested to start already
-                        mediaItemStatus workingMediaItem = currentListDereferenced.OrderBy(x => x.size).First();
+                        mediaItemStatus workingMediaItem = serverWriteFileOwnership.OrderBy(x => x.size).First();
                         if (workingMediaItem != null)
                         {
                             setCurrentlyProcessingLock(workingMediaItem.checksum);
@@ -658,7 +637,7 @@ namespace ZalnoNo
                     // create the summary display
                     processingSummaryListItem listItem = new processingSummaryListItem();
                     listItem.processingStatus = dictProcessingState[ProcessingState.serverWriteFileOwnership];
-                    listItem.fileCountAndSize = check1ServerWriteFileOwnership.Count.ToString("N0") + " (" + ByteSizeLib.ByteSize.FromBytes(check1ServerWriteFileOwnership.Sum(x => x.size)).ToString() + ")";
+                    listItem.fileCountAndSize = serverWriteFileOwnership.Count.ToString("N0") + " (" + ByteSizeLib.ByteSize.FromBytes(serverWriteFileOwnership.Sum(x => x.size)).ToString() + ")";
                     listItem.color = dictProcessingColour[ProcessingState.serverWriteFileOwnership];
                     listItem.opacity = dictProcessingColourOpacity[ProcessingState.serverWriteFileOwnership];
                     listSummaryItems_working.Add(listItem);
