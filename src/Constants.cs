@@ -20,7 +20,7 @@ namespace ZalnoNo
         /// logout removes.
         /// </summary>
         public const string keychainServiceName = "calrolia";
-        public const int synIdentifierUserAccount = 51;
+        public const int syncIdentifierUserAccount = 51;
 
 
     }

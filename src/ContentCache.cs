@@ -1270,7 +1270,7 @@ namespace ZalnoNo
 
                     // obtain the correct data
                     string fileName = Uri.EscapeDataString(currentElement.backblazeFileName);
-                    byte[] imageData = File.ReadAllBytes(currentElement.fileLocation);
+                    byte[] fileData = File.ReadAllBytes(currentElement.fileLocation);
 
                     // create the request object
                     HttpWebRequest request = (HttpWebRequest)WebRequest.Create(currentElement.backblazeUploadUrlString);
@@ -1285,7 +1285,7 @@ namespace ZalnoNo
 
                     using (Stream requestStream = request.GetRequestStream())
                     {
-                        await requestStream.WriteAsync(imageData, 0, imageData.Length);
+                        await requestStream.WriteAsync(fileData, 0, fileData.Length);
                     }
 
                     // get the result
